@@ -14,6 +14,7 @@ namespace Valvonix.WheelPickerForms.Droid
 	using Xamarin.Forms.Internals;
 	using Xamarin.Forms.Platform.Android;
 	using Color = Xamarin.Forms.Color;
+	using Rect = Android.Graphics.Rect;
 	using View = Android.Views.View;
 
 	/// <summary>
@@ -152,7 +153,7 @@ namespace Valvonix.WheelPickerForms.Droid
 				ItemTextSelectedColor = element.ItemTextSelectedColor.ToAndroid();
 			}
 
-			ItemTextSize = element.ItemTextFont.ToScaledPixel();
+			ItemTextSize = (float)DpToPx(element.ItemTextFont.ToScaledPixel());
 			ItemTextTypeface = element.ItemTextFont.ToTypeface();
 		}
 

@@ -1,0 +1,348 @@
+namespace Valvonix
+{
+	using System;
+	using System.Collections;
+	using System.Collections.Generic;
+	using System.Diagnostics;
+	using System.Linq;
+	using System.Windows.Input;
+	using Android.Content;
+	using Android.Graphics;
+	using Android.Views;
+	using Valvonix.WheelPickerCore;
+	using GridLength = Xamarin.Forms.GridLength;
+	using LayoutAlignment = Xamarin.Forms.LayoutAlignment;
+
+	/// <summary>
+	/// Native Android wheel picker: one wheel a list of items, side by side, each showing
+	/// VisibleRows rows with its selected item in the middle.
+	/// </summary>
+	public class WheelPicker : View
+	{
+		public const int VisibleRows = 5;
+
+		private List<List<object>> items = new List<List<object>>();
+		private List<int> selected = new List<int>();
+		private IList<GridLength> itemWidths;
+		private IList<LayoutAlignment> alignments, itemAligns;
+		private IList<double> itemHeights;
+		private IList<bool> isWheelCircular;
+		private IList<ItemFactoryDelegate> itemsSimpleTemplates;
+		/// <summary>The view each templated row had at the last layout, by wheel and row.</summary>
+		private readonly Dictionary<(int Wheel, int Row), View> rowViews = new Dictionary<(int Wheel, int Row), View>();
+		private float horizontalSpaceBetweenWheels, itemTextSize;
+		private Color selectionLinesColor = Color.Black, itemTextColor = Color.Gray, itemTextSelectedColor = Color.Black;
+		private Typeface itemTextTypeface;
+		private int touchWheel = -1, touchStartItem;
+		private float touchStartY;
+
+		public WheelPicker(Context context) : base(context)
+		{
+			itemTextSize = (float)DpToPx(14);
+		}
+
+		public event EventHandler<WheelChangedEventArgs> SelectedItemIndexChanged;
+
+		/// <summary>Runs after SelectedItemIndexChanged, with the same WheelChangedEventArgs.</summary>
+		public ICommand SelectedItemIndexChangedCommand { get; set; }
+
+		public bool EnableTrace { get; set; }
+
+		public int WheelsCount => items.Count;
+
+		/// <summary>One wheel of these items.</summary>
+		public IEnumerable ItemsSourceSimple
+		{
+			set => SetItems(new[] { value });
+		}
+
+		/// <summary>One wheel a list.</summary>
+		public IEnumerable<IEnumerable> ItemsSourceMulti
+		{
+			set => SetItems(value);
+		}
+
+		/// <summary>A new list each time, one selected item index a wheel.</summary>
+		public IList<int> SelectedItemsIndex
+		{
+			get => new List<int>(selected);
+			set
+			{
+				selected = value.ToList();
+				SetItems(items);
+			}
+		}
+
+		public IList<GridLength> ItemWidths
+		{
+			get => itemWidths;
+			set => Refresh(itemWidths = value);
+		}
+
+		/// <summary>Where each wheel sits in its column.</summary>
+		public IList<LayoutAlignment> Alignments
+		{
+			get => alignments;
+			set => Refresh(alignments = value);
+		}
+
+		/// <summary>Where the items sit in each wheel.</summary>
+		public IList<LayoutAlignment> ItemAligns
+		{
+			get => itemAligns;
+			set => Refresh(itemAligns = value);
+		}
+
+		/// <summary>Row height of each wheel in dp; not above 0 fits ItemTextSize.</summary>
+		public IList<double> ItemHeights
+		{
+			get => itemHeights;
+			set => Refresh(itemHeights = value);
+		}
+
+		public IList<bool> IsWheelCircular
+		{
+			get => isWheelCircular;
+			set => Refresh(isWheelCircular = value);
+		}
+
+		/// <summary>A row factory a wheel, null for a wheel that shows text. Setting it drops the rows made before.</summary>
+		public IList<ItemFactoryDelegate> ItemsSimpleTemplates
+		{
+			get => itemsSimpleTemplates;
+			set
+			{
+				rowViews.Clear();
+				Refresh(itemsSimpleTemplates = value);
+			}
+		}
+
+		/// <summary>In pixels.</summary>
+		public float HorizontalSpaceBetweenWheels
+		{
+			get => horizontalSpaceBetweenWheels;
+			set => Refresh(horizontalSpaceBetweenWheels = value);
+		}
+
+		public Color SelectionLinesColor
+		{
+			get => selectionLinesColor;
+			set => Refresh(selectionLinesColor = value);
+		}
+
+		public Color ItemTextColor
+		{
+			get => itemTextColor;
+			set => Refresh(itemTextColor = value);
+		}
+
+		public Color ItemTextSelectedColor
+		{
+			get => itemTextSelectedColor;
+			set => Refresh(itemTextSelectedColor = value);
+		}
+
+		/// <summary>In pixels.</summary>
+		public float ItemTextSize
+		{
+			get => itemTextSize;
+			set => Refresh(itemTextSize = value);
+		}
+
+		public Typeface ItemTextTypeface
+		{
+			get => itemTextTypeface;
+			set => Refresh(itemTextTypeface = value);
+		}
+
+		public double DpToPx(float dp) => dp * Context.Resources.DisplayMetrics.Density;
+
+		/// <summary>Turns a wheel to an item, wrapping round on a circular wheel.</summary>
+		public void Spin(int wheelIndex, int itemIndex)
+		{
+			selected[wheelIndex] = Wrap(wheelIndex, itemIndex);
+			OnSelected(wheelIndex);
+		}
+
+		private void OnSelected(int wheelIndex)
+		{
+			if (EnableTrace)
+				Trace.WriteLine($"WheelPicker: wheel {wheelIndex} selected item {selected[wheelIndex]}");
+			var args = new WheelChangedEventArgs(wheelIndex, selected[wheelIndex]);
+			SelectedItemIndexChanged?.Invoke(this, args);
+			if (SelectedItemIndexChangedCommand?.CanExecute(args) == true)
+				SelectedItemIndexChangedCommand.Execute(args);
+			Refresh(args);
+		}
+
+		private int Wrap(int wheelIndex, int itemIndex)
+		{
+			var count = items[wheelIndex].Count;
+			return At(isWheelCircular, wheelIndex, false) && count > 0 ? (itemIndex % count + count) % count : Math.Max(0, Math.Min(itemIndex, count - 1));
+		}
+
+		private void SetItems(IEnumerable<IEnumerable> wheels)
+		{
+			items = wheels.Select(w => w?.Cast<object>().ToList() ?? new List<object>()).ToList();
+			selected = items.Select((_, w) => w < selected.Count ? selected[w] : 0).ToList();
+			selected = selected.Select((item, w) => Wrap(w, item)).ToList();
+			Refresh(items);
+		}
+
+		/// <summary>Asks for a new layout and drawing after a change.</summary>
+		private void Refresh(object changed)
+		{
+			RequestLayout();
+			Invalidate();
+		}
+
+		private static T At<T>(IList<T> list, int index, T fallback) => list != null && index < list.Count ? list[index] : fallback;
+
+		private Paint TextPaint()
+		{
+			var paint = new Paint { TextSize = itemTextSize };
+			paint.SetTypeface(itemTextTypeface);
+			return paint;
+		}
+
+		private float TextWidth(int wheel)
+		{
+			var paint = TextPaint();
+			return items[wheel].Select(item => paint.MeasureText($"{item}")).DefaultIfEmpty(0).Max();
+		}
+
+		private float RowHeight(int wheel)
+		{
+			var height = At(itemHeights, wheel, -1d);
+			return height > 0 ? (float)DpToPx((float)height) : itemTextSize * 1.5f;
+		}
+
+		private float Spacing => horizontalSpaceBetweenWheels * Math.Max(0, WheelsCount - 1);
+
+		/// <summary>
+		/// Column widths in pixels: absolute ones from dp, Auto ones as wide as the widest item.
+		/// Star ones share what is left of width, or are as wide as their widest item when width is null.
+		/// </summary>
+		private float[] ColumnWidths(float? width)
+		{
+			var lengths = Enumerable.Range(0, WheelsCount).Select(w => At(itemWidths, w, GridLength.Star)).ToList();
+			var columns = lengths.Select((length, w) => length.IsAbsolute ? (float)DpToPx((float)length.Value) : length.IsAuto || width == null ? TextWidth(w) : 0).ToArray();
+			var left = Math.Max(0, (width ?? 0) - Spacing - columns.Sum());
+			var stars = lengths.Where(length => length.IsStar).Sum(length => length.Value);
+			for (int w = 0; w < columns.Length; w++)
+			{
+				if (width != null && lengths[w].IsStar)
+					columns[w] = (float)(left * lengths[w].Value / stars);
+			}
+			return columns;
+		}
+
+		private static float Offset(LayoutAlignment alignment, float space, float size) =>
+			alignment == LayoutAlignment.Center ? (space - size) / 2 : alignment == LayoutAlignment.End ? space - size : 0;
+
+		/// <summary>
+		/// Each wheel's visible rows, from -VisibleRows / 2 to VisibleRows / 2 around the selected
+		/// one, with the item shown there (-1 for none) and the row's rectangle.
+		/// </summary>
+		private IEnumerable<(int Wheel, int Row, int Item, Rect Rect)> Rows()
+		{
+			var columns = ColumnWidths(Width);
+			float x = 0;
+			for (int w = 0; w < WheelsCount; w++)
+			{
+				var alignment = At(alignments, w, LayoutAlignment.Center);
+				var wheelWidth = alignment == LayoutAlignment.Fill || At(itemsSimpleTemplates, w, null) != null ? columns[w] : Math.Min(columns[w], TextWidth(w));
+				var left = x + Offset(alignment, columns[w], wheelWidth);
+				var rowHeight = RowHeight(w);
+				for (int row = -VisibleRows / 2; row <= VisibleRows / 2; row++)
+				{
+					int count = items[w].Count, item = selected[w] + row;
+					if (At(isWheelCircular, w, false) && count > 0)
+						item = (item % count + count) % count;
+					var top = (Height - rowHeight) / 2 + row * rowHeight;
+					yield return (w, row, item >= 0 && item < count ? item : -1, new Rect((int)left, (int)top, (int)(left + wheelWidth), (int)(top + rowHeight)));
+				}
+				x += columns[w] + horizontalSpaceBetweenWheels;
+			}
+		}
+
+		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+			var width = ColumnWidths(null).Sum() + Spacing;
+			var height = VisibleRows * Enumerable.Range(0, WheelsCount).Select(RowHeight).DefaultIfEmpty(0).Max();
+			SetMeasuredDimension(ResolveSize((int)Math.Ceiling(width), widthMeasureSpec), ResolveSize((int)Math.Ceiling(height), heightMeasureSpec));
+		}
+
+		/// <summary>Asks each templated wheel's factory for the view of each visible row and lays it out there.</summary>
+		protected override void OnLayout(bool changed, int left, int top, int right, int bottom)
+		{
+			foreach (var (wheel, row, item, rect) in Rows())
+			{
+				var factory = At(itemsSimpleTemplates, wheel, null);
+				if (factory == null || item < 0)
+					continue;
+				rowViews.TryGetValue((wheel, row), out var view);
+				view = factory(Context, wheel, item, view, false, items[wheel][item], rect, (measured, invalidate) =>
+				{
+					measured.Measure(MeasureSpec.MakeMeasureSpec(rect.Width(), MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec(rect.Height(), MeasureSpecMode.Exactly));
+					measured.Layout(rect.Left, rect.Top, rect.Right, rect.Bottom);
+					if (invalidate)
+						Invalidate();
+				});
+				rowViews[(wheel, row)] = view;
+				view?.Layout(rect.Left, rect.Top, rect.Right, rect.Bottom);
+			}
+		}
+
+		protected override void OnDraw(Canvas canvas)
+		{
+			var paint = TextPaint();
+			foreach (var (wheel, row, item, rect) in Rows())
+			{
+				if (row == 0)
+				{
+					paint.Color = selectionLinesColor;
+					canvas.DrawLine(rect.Left, rect.Top, rect.Right, rect.Top, paint);
+					canvas.DrawLine(rect.Left, rect.Bottom, rect.Right, rect.Bottom, paint);
+				}
+				if (item < 0)
+					continue;
+				if (At(itemsSimpleTemplates, wheel, null) != null)
+				{
+					rowViews.GetValueOrDefault((wheel, row))?.Draw(canvas);
+					continue;
+				}
+				var text = $"{items[wheel][item]}";
+				paint.Color = row == 0 ? itemTextSelectedColor : itemTextColor;
+				var x = rect.Left + Offset(At(itemAligns, wheel, LayoutAlignment.Center), rect.Width(), paint.MeasureText(text));
+				canvas.DrawText(text, x, rect.Top + (rect.Height() + itemTextSize) / 2, paint);
+			}
+		}
+
+		/// <summary>
+		/// A press picks the wheel under the finger, a move turns it by whole rows, and a release
+		/// raises the change as Spin does when the selected item differs from the one at the press.
+		/// </summary>
+		public override bool OnTouchEvent(MotionEvent e)
+		{
+			if (e.Action == MotionEventActions.Down)
+			{
+				touchWheel = Rows().Where(r => r.Row == 0 && r.Rect.Left <= e.GetX() && e.GetX() < r.Rect.Right).Select(r => r.Wheel).DefaultIfEmpty(-1).First();
+				touchStartY = e.GetY();
+				touchStartItem = touchWheel < 0 ? 0 : selected[touchWheel];
+			}
+			else if (touchWheel >= 0)
+			{
+				selected[touchWheel] = Wrap(touchWheel, touchStartItem + (int)Math.Round((touchStartY - e.GetY()) / RowHeight(touchWheel)));
+				Refresh(selected);
+				if (e.Action == MotionEventActions.Up)
+				{
+					if (selected[touchWheel] != touchStartItem)
+						OnSelected(touchWheel);
+					touchWheel = -1;
+				}
+			}
+			return true;
+		}
+	}
+}
