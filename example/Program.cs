@@ -7,6 +7,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Valvonix;
+using Valvonix.WheelPickerCore;
 using Valvonix.WheelPickerForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -34,7 +35,7 @@ var picker = new Picker
 	HorizontalSpaceBetweenWheels = 8,
 	ItemTextColor = Color.Gray,
 	ItemTextSelectedColor = Color.Red,
-	Command = new Command(args => Console.WriteLine($"command ran with wheel {((Valvonix.WheelPickerCore.WheelChangedEventArgs)args).WheelIndex}")),
+	Command = new Command<WheelChangedEventArgs>(e => Console.WriteLine($"command ran: wheel {e.WheelIndex}, item {e.ItemIndex}")),
 };
 picker.SelectedItemIndexChanged += (s, e) => Console.WriteLine($"selection event: wheel {e.WheelIndex}, item {e.ItemIndex}");
 

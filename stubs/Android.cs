@@ -78,7 +78,7 @@ namespace Android.Graphics
 		public float MeasureText(string text) => text.Length * TextSize / 2;
 	}
 
-	/// <summary>One drawn text (Text set) or line (Text null), as Canvas keeps it.</summary>
+	// A text, or a line where Text is null.
 	public record Drawn(string Text, float X, float Y, float StopX, float StopY, Color Color, float TextSize, Typeface Typeface);
 
 	public class Canvas
@@ -187,7 +187,7 @@ namespace Android.Views
 		{
 		}
 
-		// A real device lays out and draws again later; the host of this stand-in calls Layout and Draw.
+		// The host of this stand-in calls Layout and Draw.
 		public void RequestLayout()
 		{
 		}

@@ -50,7 +50,6 @@ namespace Xamarin.Forms.Platform.Android
 	{
 	}
 
-	/// <summary>Lays the renderer's view out at its element's Bounds, in pixels.</summary>
 	public class VisualElementTracker : IDisposable
 	{
 		private IVisualElementRenderer renderer;
@@ -84,7 +83,6 @@ namespace Xamarin.Forms.Platform.Android
 			element.IsPlatformEnabled = renderer != null;
 		}
 
-		/// <summary>Makes the renderer registered for the element's type, or a plain one where none is.</summary>
 		public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
 		{
 			var type = Registrar.Registered.GetHandlerType(element.GetType());

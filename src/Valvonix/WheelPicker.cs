@@ -13,10 +13,7 @@ namespace Valvonix
 	using GridLength = Xamarin.Forms.GridLength;
 	using LayoutAlignment = Xamarin.Forms.LayoutAlignment;
 
-	/// <summary>
-	/// Native Android wheel picker: one wheel a list of items, side by side, each showing
-	/// VisibleRows rows with its selected item in the middle.
-	/// </summary>
+	/// <summary>Native wheel picker: wheels side by side, each showing VisibleRows rows around its selected item.</summary>
 	public class WheelPicker : View
 	{
 		public const int VisibleRows = 5;
@@ -28,7 +25,7 @@ namespace Valvonix
 		private IList<double> itemHeights;
 		private IList<bool> isWheelCircular;
 		private IList<ItemFactoryDelegate> itemsSimpleTemplates;
-		/// <summary>The view each templated row had at the last layout, by wheel and row.</summary>
+		// The view each templated row had at the last layout.
 		private readonly Dictionary<(int Wheel, int Row), View> rowViews = new Dictionary<(int Wheel, int Row), View>();
 		private float horizontalSpaceBetweenWheels, itemTextSize;
 		private Color selectionLinesColor = Color.Black, itemTextColor = Color.Gray, itemTextSelectedColor = Color.Black;
@@ -43,26 +40,23 @@ namespace Valvonix
 
 		public event EventHandler<WheelChangedEventArgs> SelectedItemIndexChanged;
 
-		/// <summary>Runs after SelectedItemIndexChanged, with the same WheelChangedEventArgs.</summary>
 		public ICommand SelectedItemIndexChangedCommand { get; set; }
 
 		public bool EnableTrace { get; set; }
 
 		public int WheelsCount => items.Count;
 
-		/// <summary>One wheel of these items.</summary>
 		public IEnumerable ItemsSourceSimple
 		{
 			set => SetItems(new[] { value });
 		}
 
-		/// <summary>One wheel a list.</summary>
 		public IEnumerable<IEnumerable> ItemsSourceMulti
 		{
 			set => SetItems(value);
 		}
 
-		/// <summary>A new list each time, one selected item index a wheel.</summary>
+		// A new list each time.
 		public IList<int> SelectedItemsIndex
 		{
 			get => new List<int>(selected);
@@ -79,21 +73,19 @@ namespace Valvonix
 			set => Refresh(itemWidths = value);
 		}
 
-		/// <summary>Where each wheel sits in its column.</summary>
 		public IList<LayoutAlignment> Alignments
 		{
 			get => alignments;
 			set => Refresh(alignments = value);
 		}
 
-		/// <summary>Where the items sit in each wheel.</summary>
 		public IList<LayoutAlignment> ItemAligns
 		{
 			get => itemAligns;
 			set => Refresh(itemAligns = value);
 		}
 
-		/// <summary>Row height of each wheel in dp; not above 0 fits ItemTextSize.</summary>
+		// In dp; not above 0 fits ItemTextSize.
 		public IList<double> ItemHeights
 		{
 			get => itemHeights;
@@ -106,7 +98,7 @@ namespace Valvonix
 			set => Refresh(isWheelCircular = value);
 		}
 
-		/// <summary>A row factory a wheel, null for a wheel that shows text. Setting it drops the rows made before.</summary>
+		// Null for a wheel that shows text.
 		public IList<ItemFactoryDelegate> ItemsSimpleTemplates
 		{
 			get => itemsSimpleTemplates;
@@ -117,7 +109,7 @@ namespace Valvonix
 			}
 		}
 
-		/// <summary>In pixels.</summary>
+		// In pixels, as is ItemTextSize.
 		public float HorizontalSpaceBetweenWheels
 		{
 			get => horizontalSpaceBetweenWheels;
@@ -142,7 +134,6 @@ namespace Valvonix
 			set => Refresh(itemTextSelectedColor = value);
 		}
 
-		/// <summary>In pixels.</summary>
 		public float ItemTextSize
 		{
 			get => itemTextSize;
@@ -157,7 +148,6 @@ namespace Valvonix
 
 		public double DpToPx(float dp) => dp * Context.Resources.DisplayMetrics.Density;
 
-		/// <summary>Turns a wheel to an item, wrapping round on a circular wheel.</summary>
 		public void Spin(int wheelIndex, int itemIndex)
 		{
 			selected[wheelIndex] = Wrap(wheelIndex, itemIndex);
@@ -189,7 +179,6 @@ namespace Valvonix
 			Refresh(items);
 		}
 
-		/// <summary>Asks for a new layout and drawing after a change.</summary>
 		private void Refresh(object changed)
 		{
 			RequestLayout();
@@ -219,10 +208,7 @@ namespace Valvonix
 
 		private float Spacing => horizontalSpaceBetweenWheels * Math.Max(0, WheelsCount - 1);
 
-		/// <summary>
-		/// Column widths in pixels: absolute ones from dp, Auto ones as wide as the widest item.
-		/// Star ones share what is left of width, or are as wide as their widest item when width is null.
-		/// </summary>
+		// Star columns share what is left of width, or fit their widest item when width is null.
 		private float[] ColumnWidths(float? width)
 		{
 			var lengths = Enumerable.Range(0, WheelsCount).Select(w => At(itemWidths, w, GridLength.Star)).ToList();
@@ -240,10 +226,7 @@ namespace Valvonix
 		private static float Offset(LayoutAlignment alignment, float space, float size) =>
 			alignment == LayoutAlignment.Center ? (space - size) / 2 : alignment == LayoutAlignment.End ? space - size : 0;
 
-		/// <summary>
-		/// Each wheel's visible rows, from -VisibleRows / 2 to VisibleRows / 2 around the selected
-		/// one, with the item shown there (-1 for none) and the row's rectangle.
-		/// </summary>
+		// Each wheel's visible rows around the selected one (row 0), with the item shown (-1 for none).
 		private IEnumerable<(int Wheel, int Row, int Item, Rect Rect)> Rows()
 		{
 			var columns = ColumnWidths(Width);
@@ -273,7 +256,6 @@ namespace Valvonix
 			SetMeasuredDimension(ResolveSize((int)Math.Ceiling(width), widthMeasureSpec), ResolveSize((int)Math.Ceiling(height), heightMeasureSpec));
 		}
 
-		/// <summary>Asks each templated wheel's factory for the view of each visible row and lays it out there.</summary>
 		protected override void OnLayout(bool changed, int left, int top, int right, int bottom)
 		{
 			foreach (var (wheel, row, item, rect) in Rows())
@@ -319,10 +301,7 @@ namespace Valvonix
 			}
 		}
 
-		/// <summary>
-		/// A press picks the wheel under the finger, a move turns it by whole rows, and a release
-		/// raises the change as Spin does when the selected item differs from the one at the press.
-		/// </summary>
+		// A move turns the pressed wheel by whole rows; a release that changed it raises it as Spin does.
 		public override bool OnTouchEvent(MotionEvent e)
 		{
 			if (e.Action == MotionEventActions.Down)

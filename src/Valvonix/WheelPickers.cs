@@ -5,7 +5,6 @@ namespace Valvonix
 
 	public static class WheelPickers
 	{
-		/// <summary>Registers WheelPickerRenderer, so the platform creates it for every WheelPicker.</summary>
 		public static void Declare()
 		{
 			Registrar.Registered.Register(typeof(WheelPickerForms.WheelPicker), typeof(WheelPickerRenderer));

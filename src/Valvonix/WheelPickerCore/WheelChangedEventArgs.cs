@@ -17,12 +17,8 @@ namespace Valvonix.WheelPickerCore
 		public int ItemIndex { get; }
 	}
 
-	/// <summary>Measures and lays out a row's view at its row; invalidate asks for a new drawing.</summary>
 	public delegate void MeasureItem(View view, bool invalidate);
 
-	/// <summary>
-	/// Makes the view for one visible row of a templated wheel. view is the one this row had
-	/// before, or null; rect is the row in pixels. A null result leaves the row empty.
-	/// </summary>
+	// view is the one the row had before, or null; rect is the row in pixels.
 	public delegate View ItemFactoryDelegate(Context context, int wheelIndex, int itemIndex, View view, bool expanding, object item, Rect rect, MeasureItem measureItem);
 }

@@ -2,7 +2,6 @@ namespace Valvonix.WheelPickerForms
 {
 	using Xamarin.Forms;
 
-	/// <summary>How one wheel of a WheelPicker is sized, placed and shown.</summary>
 	public class WheelDefinition : BindableObject
 	{
 		public static readonly BindableProperty WidthProperty = BindableProperty.Create(nameof(Width), typeof(GridLength), typeof(WheelDefinition), GridLength.Star);
@@ -12,28 +11,27 @@ namespace Valvonix.WheelPickerForms
 		public static readonly BindableProperty IsCircularProperty = BindableProperty.Create(nameof(IsCircular), typeof(bool), typeof(WheelDefinition), false);
 		public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(WheelDefinition));
 
-		/// <summary>Auto, star or absolute (dp).</summary>
+		// Auto, star or absolute (dp).
 		public GridLength Width
 		{
 			get => (GridLength)GetValue(WidthProperty);
 			set => SetValue(WidthProperty, value);
 		}
 
-		/// <summary>Where the wheel sits in its column.</summary>
+		// Where the wheel sits in its column.
 		public LayoutAlignment Alignment
 		{
 			get => (LayoutAlignment)GetValue(AlignmentProperty);
 			set => SetValue(AlignmentProperty, value);
 		}
 
-		/// <summary>Where each item sits in the wheel.</summary>
 		public LayoutAlignment ItemAlign
 		{
 			get => (LayoutAlignment)GetValue(ItemAlignProperty);
 			set => SetValue(ItemAlignProperty, value);
 		}
 
-		/// <summary>Row height in dp; not above 0 fits the text size.</summary>
+		// In dp; not above 0 fits the text size.
 		public double ItemHeight
 		{
 			get => (double)GetValue(ItemHeightProperty);

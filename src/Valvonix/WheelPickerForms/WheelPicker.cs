@@ -20,7 +20,6 @@ namespace Valvonix.WheelPickerForms
 		public int ItemIndex { get; }
 	}
 
-	/// <summary>A wheel picker: one wheel of ItemsSourceSimple, or one a list of ItemsSourceMulti.</summary>
 	public class WheelPicker : View
 	{
 		public static readonly BindableProperty ItemsSourceSimpleProperty = BindableProperty.Create(nameof(ItemsSourceSimple), typeof(IList), typeof(WheelPicker));
@@ -52,21 +51,19 @@ namespace Valvonix.WheelPickerForms
 			set => SetValue(WheelDefinitionsProperty, value);
 		}
 
-		/// <summary>The selected item of each wheel.</summary>
 		public IList<int> SelectedItemsIndex
 		{
 			get => (IList<int>)GetValue(SelectedItemsIndexProperty);
 			set => SetValue(SelectedItemsIndexProperty, value);
 		}
 
-		/// <summary>Runs with the WheelChangedEventArgs of each selection change.</summary>
 		public ICommand Command
 		{
 			get => (ICommand)GetValue(CommandProperty);
 			set => SetValue(CommandProperty, value);
 		}
 
-		/// <summary>In dp.</summary>
+		// In dp.
 		public double HorizontalSpaceBetweenWheels
 		{
 			get => (double)GetValue(HorizontalSpaceBetweenWheelsProperty);
@@ -99,7 +96,6 @@ namespace Valvonix.WheelPickerForms
 
 		public event EventHandler<WheelChangedEventArgs> SelectedItemIndexChanged;
 
-		/// <summary>Asks the native wheel to turn to an item.</summary>
 		public event EventHandler<PropertyRequestEventArgs> PropertyRequest;
 
 		public void Spin(int wheelIndex, int itemIndex)
