@@ -48,7 +48,7 @@ namespace Valvonix
 
 		public IEnumerable ItemsSourceSimple
 		{
-			set => SetItems(new[] { value });
+			set => SetItems(value == null ? null : new[] { value });
 		}
 
 		public IEnumerable<IEnumerable> ItemsSourceMulti
@@ -173,9 +173,8 @@ namespace Valvonix
 
 		private void SetItems(IEnumerable<IEnumerable> wheels)
 		{
-			items = wheels.Select(w => w?.Cast<object>().ToList() ?? new List<object>()).ToList();
-			selected = items.Select((_, w) => w < selected.Count ? selected[w] : 0).ToList();
-			selected = selected.Select((item, w) => Wrap(w, item)).ToList();
+			items = (wheels ?? new IEnumerable[0]).Select(w => w?.Cast<object>().ToList() ?? new List<object>()).ToList();
+			selected = items.Select((_, w) => Wrap(w, w < selected.Count ? selected[w] : 0)).ToList();
 			Refresh(items);
 		}
 
@@ -240,8 +239,8 @@ namespace Valvonix
 				for (int row = -VisibleRows / 2; row <= VisibleRows / 2; row++)
 				{
 					int count = items[w].Count, item = selected[w] + row;
-					if (At(isWheelCircular, w, false) && count > 0)
-						item = (item % count + count) % count;
+					if (At(isWheelCircular, w, false))
+						item = Wrap(w, item);
 					var top = (Height - rowHeight) / 2 + row * rowHeight;
 					yield return (w, row, item >= 0 && item < count ? item : -1, new Rect((int)left, (int)top, (int)(left + wheelWidth), (int)(top + rowHeight)));
 				}

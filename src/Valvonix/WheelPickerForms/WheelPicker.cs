@@ -8,16 +8,11 @@ namespace Valvonix.WheelPickerForms
 	using Valvonix.WheelPickerCore;
 	using Xamarin.Forms;
 
-	public class PropertyRequestEventArgs : EventArgs
+	public class PropertyRequestEventArgs : WheelChangedEventArgs
 	{
-		public PropertyRequestEventArgs(int wheelIndex, int itemIndex)
+		public PropertyRequestEventArgs(int wheelIndex, int itemIndex) : base(wheelIndex, itemIndex)
 		{
-			WheelIndex = wheelIndex;
-			ItemIndex = itemIndex;
 		}
-
-		public int WheelIndex { get; }
-		public int ItemIndex { get; }
 	}
 
 	public class WheelPicker : View
