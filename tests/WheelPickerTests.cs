@@ -175,6 +175,8 @@ public class WheelPickerTests
 		Draw(picker);
 		Assert.Equal(10, made.Count);
 		Assert.Equal(1, Platform.GetRenderer(made[5]).View.Tag);
+		picker.WheelDefinitions = new[] { new WheelDefinition() };
+		Assert.Contains(Draw(picker), d => d.Text == "5");
 	}
 
 	[Fact]

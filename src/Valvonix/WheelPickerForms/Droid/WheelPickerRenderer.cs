@@ -33,6 +33,7 @@ namespace Valvonix.WheelPickerForms.Droid
 		/// </summary>
 		private int activeViewRendererIndex = 1;
 		private readonly Dictionary<int, IVisualElementRenderer> activeViewRenderers = new Dictionary<int, IVisualElementRenderer>();
+		private readonly Dictionary<VisualElement, PropertyChangedEventHandler> itemHandlers = new Dictionary<VisualElement, PropertyChangedEventHandler>();
 		private VisualElementTracker tracker;
 		private int? defaultLabelFor;
 		private EventHandler<VisualElementChangedEventArgs> _elementChanged;
@@ -240,6 +241,15 @@ namespace Valvonix.WheelPickerForms.Droid
 				}
 
 				this.tracker?.Dispose();
+
+				foreach (var kvp in itemHandlers)
+				{
+					kvp.Key.PropertyChanged -= kvp.Value;
+				}
+				foreach (var kvp in activeViewRenderers)
+				{
+					kvp.Value.Dispose();
+				}
 			}
 			
 			base.Dispose(disposing);
@@ -325,6 +335,11 @@ namespace Valvonix.WheelPickerForms.Droid
 
 		void UpdateItemsSimpleTemplates()
 		{
+			foreach (var kvp in itemHandlers)
+			{
+				kvp.Key.PropertyChanged -= kvp.Value;
+			}
+			itemHandlers.Clear();
 			foreach (var kvp in activeViewRenderers)
 			{
 				kvp.Value.Dispose();
@@ -343,10 +358,12 @@ namespace Valvonix.WheelPickerForms.Droid
 			IsWheelCircular = element.GetIsWheelCircular();
 
 			var itemsTemplates = element.GetItemsTemplates();
-			// Templates are set only when at least one wheel has one. Wheels without a template
-			// get a null factory.
+			// Templates are set only when at least one wheel has one, else cleared. Wheels without a
+			// template get a null factory.
 			if (itemsTemplates != null && itemsTemplates.Any(o => o != null)) 
 				this.ItemsSimpleTemplates = element.WheelDefinitions.Select(i => i.ItemTemplate == null ? null : new ItemFactoryDelegate(CreateItemView)).ToList();
+			else
+				this.ItemsSimpleTemplates = null;
 		}
 		
 		/// <summary>
@@ -381,8 +398,8 @@ namespace Valvonix.WheelPickerForms.Droid
 
 					renderer.View.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 					// A change after setup remeasures and relays out the item. Images wait until
-					// loading has finished.
-					renderer.Element.PropertyChanged += (s, e) => {
+					// loading has finished. The handler is kept so that it can be removed.
+					renderer.Element.PropertyChanged += itemHandlers[renderer.Element] = (s, e) => {
 						if (this._nativeElementChanged != s || e.PropertyName != StringTable.GetString29())
 						{
 							if (s is Image im)
