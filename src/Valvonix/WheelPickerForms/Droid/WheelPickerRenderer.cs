@@ -48,7 +48,7 @@ namespace Valvonix.WheelPickerForms.Droid
 		/// named by GetString29 on that element are then ignored, so binding does not trigger a
 		/// remeasure.
 		/// </summary>
-		private VisualElement _nativeElementChanged;
+		private VisualElement _elementBeingBound;
 
 		public WheelPickerRenderer(Context context) : base(context)
 		{
@@ -324,8 +324,7 @@ namespace Valvonix.WheelPickerForms.Droid
 		void IEffectControlProvider.RegisterEffect(Effect effect)
 		{
 			// Effects attach to this view, with a null container.
-			IEffectControlProvider renderer = new EffectTarget(this);
-			renderer.RegisterEffect(effect);
+			new EffectTarget(this).RegisterEffect(effect);
 		}
 
 		void RequestReceived(object sender, PropertyRequestEventArgs e)
@@ -400,7 +399,7 @@ namespace Valvonix.WheelPickerForms.Droid
 					// A change after setup remeasures and relays out the item. Images wait until
 					// loading has finished. The handler is kept so that it can be removed.
 					renderer.Element.PropertyChanged += itemHandlers[renderer.Element] = (s, e) => {
-						if (this._nativeElementChanged != s || e.PropertyName != StringTable.GetString29())
+						if (this._elementBeingBound != s || e.PropertyName != StringTable.GetString29())
 						{
 							if (s is Image im)
 							{
@@ -424,7 +423,7 @@ namespace Valvonix.WheelPickerForms.Droid
 			}
 
 			var ve = renderer.Element;
-			this._nativeElementChanged = ve;
+			this._elementBeingBound = ve;
 			ve.BindingContext = item;
 			// rect is in pixels and Forms layout uses dp. For example, 200 px at density 2.0 lays
 			// out at 100.
@@ -434,7 +433,7 @@ namespace Valvonix.WheelPickerForms.Droid
 				layout.ForceLayout();
 			}
 
-			this._nativeElementChanged = null;
+			this._elementBeingBound = null;
 
 			return renderer.View;
 		}
