@@ -70,32 +70,32 @@ namespace Valvonix
 		public IList<GridLength> ItemWidths
 		{
 			get => itemWidths;
-			set => Refresh(itemWidths = value);
+			set { itemWidths = value; Refresh(); }
 		}
 
 		public IList<LayoutAlignment> Alignments
 		{
 			get => alignments;
-			set => Refresh(alignments = value);
+			set { alignments = value; Refresh(); }
 		}
 
 		public IList<LayoutAlignment> ItemAligns
 		{
 			get => itemAligns;
-			set => Refresh(itemAligns = value);
+			set { itemAligns = value; Refresh(); }
 		}
 
 		// In dp; not above 0 fits ItemTextSize.
 		public IList<double> ItemHeights
 		{
 			get => itemHeights;
-			set => Refresh(itemHeights = value);
+			set { itemHeights = value; Refresh(); }
 		}
 
 		public IList<bool> IsWheelCircular
 		{
 			get => isWheelCircular;
-			set => Refresh(isWheelCircular = value);
+			set { isWheelCircular = value; Refresh(); }
 		}
 
 		// Null for a wheel that shows text.
@@ -105,7 +105,8 @@ namespace Valvonix
 			set
 			{
 				rowViews.Clear();
-				Refresh(itemsSimpleTemplates = value);
+				itemsSimpleTemplates = value;
+				Refresh();
 			}
 		}
 
@@ -113,37 +114,37 @@ namespace Valvonix
 		public float HorizontalSpaceBetweenWheels
 		{
 			get => horizontalSpaceBetweenWheels;
-			set => Refresh(horizontalSpaceBetweenWheels = value);
+			set { horizontalSpaceBetweenWheels = value; Refresh(); }
 		}
 
 		public Color SelectionLinesColor
 		{
 			get => selectionLinesColor;
-			set => Refresh(selectionLinesColor = value);
+			set { selectionLinesColor = value; Refresh(); }
 		}
 
 		public Color ItemTextColor
 		{
 			get => itemTextColor;
-			set => Refresh(itemTextColor = value);
+			set { itemTextColor = value; Refresh(); }
 		}
 
 		public Color ItemTextSelectedColor
 		{
 			get => itemTextSelectedColor;
-			set => Refresh(itemTextSelectedColor = value);
+			set { itemTextSelectedColor = value; Refresh(); }
 		}
 
 		public float ItemTextSize
 		{
 			get => itemTextSize;
-			set => Refresh(itemTextSize = value);
+			set { itemTextSize = value; Refresh(); }
 		}
 
 		public Typeface ItemTextTypeface
 		{
 			get => itemTextTypeface;
-			set => Refresh(itemTextTypeface = value);
+			set { itemTextTypeface = value; Refresh(); }
 		}
 
 		public double DpToPx(float dp) => dp * Context.Resources.DisplayMetrics.Density;
@@ -162,7 +163,7 @@ namespace Valvonix
 			SelectedItemIndexChanged?.Invoke(this, args);
 			if (SelectedItemIndexChangedCommand?.CanExecute(args) == true)
 				SelectedItemIndexChangedCommand.Execute(args);
-			Refresh(args);
+			Refresh();
 		}
 
 		private int Wrap(int wheelIndex, int itemIndex)
@@ -175,10 +176,10 @@ namespace Valvonix
 		{
 			items = (wheels ?? new IEnumerable[0]).Select(w => w?.Cast<object>().ToList() ?? new List<object>()).ToList();
 			selected = items.Select((_, w) => Wrap(w, w < selected.Count ? selected[w] : 0)).ToList();
-			Refresh(items);
+			Refresh();
 		}
 
-		private void Refresh(object changed)
+		private void Refresh()
 		{
 			RequestLayout();
 			Invalidate();
@@ -312,7 +313,7 @@ namespace Valvonix
 			else if (touchWheel >= 0)
 			{
 				selected[touchWheel] = Wrap(touchWheel, touchStartItem + (int)Math.Round((touchStartY - e.GetY()) / RowHeight(touchWheel)));
-				Refresh(selected);
+				Refresh();
 				if (e.Action == MotionEventActions.Up)
 				{
 					if (selected[touchWheel] != touchStartItem)
